@@ -62,7 +62,7 @@ public class AdsManager : MonoBehaviour
         _mainObj.Call("unityInit", currentActivity, cid, appId, string.Empty, "1.0");
     }
 
-    public void Play(Action action)
+    public void Play(Action action = null)
     {
         Debug.Log("Show Reward Ads");
         AndroidJavaClass mainClass = new AndroidJavaClass("com.lali.main.Main");

@@ -60,7 +60,7 @@ public class C_UnityWebRequest : MonoBehaviour
     /// </summary>
     public void GetAudioClip(string url, Action<AudioClip> actionResult, AudioType audioType = AudioType.WAV)
     {
-
+        StartCoroutine(_GetAudioClip(url, actionResult, audioType));
     }
 
 
@@ -142,6 +142,25 @@ public class C_UnityWebRequest : MonoBehaviour
         if (actionResult != null)
         {
             actionResult(t);
+        }
+    }
+
+    IEnumerator _GetAudioClip(string url, Action<AudioClip> actionResult, AudioType audioType)
+    {
+        UnityWebRequest uwr = new UnityWebRequest(url);
+        DownloadHandlerAudioClip downloadAudioClip = new DownloadHandlerAudioClip(url, audioType);
+        uwr.downloadHandler = downloadAudioClip;
+        yield return uwr.Send();
+
+        AudioClip a = null;
+        // On a network or HTTP error the callback gets null, as for textures.
+        if (!uwr.isNetworkError && !uwr.isHttpError)
+        {
+            a = downloadAudioClip.audioClip;
+        }
+        if (actionResult != null)
+        {
+            actionResult(a);
         }
     }
 

@@ -1,3 +1,4 @@
+using GameInitD;
 using UnityEngine;
 using System;
 using System.Runtime.InteropServices;

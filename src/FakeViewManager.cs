@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GALBENO.Core.Base;
+using BH.Core.Base;
 
 public class FakeViewManager : BaseView
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GALBENO.Core.Utility;
 using GameInitD;
 using System;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using HttpServerOnUnity;
+using GameInitD;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
@@ -572,7 +572,7 @@ public class SDKManager : BH.Core.Base.BaseView
     /// <returns></returns>
     public bool CheckGameHad(string package)
     {
-        return false;
+        return CookieSDKManager.Instance.IsHasGame(package);
     }
 
     /// <summary>
@@ -581,7 +581,7 @@ public class SDKManager : BH.Core.Base.BaseView
     /// <param name="package"></param>
     void OpenGameByPackage(string package)
     {
-     
+        CookieSDKManager.Instance.StartGame(package);
     }
 
     #endregion

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GALBENO.Core.Base;
+using BH.Core.Base;
 
 public class Test : BaseView {
 

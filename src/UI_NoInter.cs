@@ -1,7 +1,6 @@
 using BH.Core.Base;
 using UnityEngine;
 using UnityEngine.UI;
-using BH.Views.Main;
 
 public class UI_NoInter : ViewBase<UI_NoInter>
 {

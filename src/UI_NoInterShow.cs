@@ -1,4 +1,3 @@
-using HttpServerOnUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using BH.Core;

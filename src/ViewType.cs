@@ -1,0 +1,9 @@
+/// <summary>
+/// ui所在的队列
+/// </summary>
+public enum ViewType
+{
+    Default,
+    Tip,
+    Permanent
+}
