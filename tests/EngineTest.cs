@@ -20,7 +20,7 @@ public abstract class EngineTest : IDisposable
         Console.SetOut(log);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Console.SetOut(stdout);
         Host.Reset();
