@@ -24,6 +24,7 @@ public abstract class EngineTest : IDisposable
     {
         Console.SetOut(stdout);
         Host.Reset();
+        if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
     protected static T Add<T>(string name, Transform parent = null) where T : Component

@@ -27,6 +27,7 @@ public abstract class PlayerTest : EngineTest
     {
         server.Stop();
         base.Dispose();
+        Directory.Delete(serverData, true);
     }
 
     /// <summary>Starts the Player anew (same data folder) and runs its commands.</summary>
