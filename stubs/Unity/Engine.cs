@@ -312,7 +312,7 @@ namespace UnityEngine
             building++;
             try { builder(); }
             finally { building--; }
-            foreach (GameObject go in objects.Skip(first).ToArray()) if (go.transform.parent == null) go.AwakeTree();
+            foreach (GameObject go in objects.Skip(first).ToArray()) go.AwakeTree();
         }
 
         /// <summary>Empties the world and the engine's clocks, for tests.</summary>
@@ -327,7 +327,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Runs frames for a span of scaled-time-independent seconds.</summary>
+        /// <summary>Runs frames for that many seconds, 50 frames a second whatever the time scale.</summary>
         public static void Run(float seconds)
         {
             for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / FrameTime)); i++) Frame();
@@ -445,7 +445,7 @@ namespace UnityEngine
 
         internal static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            ((to as Behaviour) ?? new Behaviour()).enabled = (from as Behaviour)?.enabled ?? true;
+            if (to is Behaviour b) b.enabled = ((Behaviour)from).enabled;
             for (Type t = from.GetType(); !engineTypes.Contains(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
