@@ -144,10 +144,10 @@ public class HallJobTests : PlayerTest
 
         Device.packages = "com.example.store";
         Run("web uniwebview://OpenApp?appPkg=com.example.other&marketPkg=com.example.store");
-        Assert.Contains("[device] start com.example.store", log.ToString());
+        Assert.Contains("[device] start com.example.store" + System.Environment.NewLine, log.ToString());
         Device.packages = "com.example.other";
         Run("web uniwebview://OpenApp?appPkg=com.example.other&marketPkg=com.example.store");
-        Assert.Contains("[device] start com.example.other", log.ToString());
+        Assert.Contains("[device] start com.example.other" + System.Environment.NewLine, log.ToString());
         Assert.True(SDKManager.instance.CheckGameHad("com.example.other"));
     }
 
@@ -164,7 +164,7 @@ public class HallJobTests : PlayerTest
         Device.packages = "com.example.other";
         Run("tap Canvas/StartDemo/Btn3", "tap Canvas/StartDemo/Btn4");
         Assert.Equal("游戏：True", Label());
-        Assert.Contains("[device] start com.example.other", log.ToString());
+        Assert.Contains("[device] start com.example.other" + System.Environment.NewLine, log.ToString());
         Run("tap Canvas/StartDemo/Btn5");
         Assert.Equal("", Label());
     }

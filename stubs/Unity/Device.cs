@@ -103,7 +103,7 @@ namespace com.android.unitysdk.cookie
         public static bool isAvilible(object activity, string packageName) => Device.Installed(packageName);
 
         public static void startActivityForPackage(object activity, string packageName) =>
-            Device.Print(Device.Installed(packageName) ? "start " + packageName : packageName + " is not installed");
+            Device.Print("start " + packageName + (Device.Installed(packageName) ? "" : " failed: not installed"));
     }
 }
 
