@@ -106,7 +106,7 @@ namespace UnityEngine
                 MethodInfo m = Host.Method(c.GetType(), methodName, value == null ? -1 : 1);
                 if (m == null || c.destroyed) continue;
                 found = true;
-                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                Host.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
             if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
@@ -436,8 +436,13 @@ namespace UnityEngine
         internal static void Call(Component c, string name)
         {
             MethodInfo m = Method(c.GetType(), name, 0);
-            if (m == null) return;
-            try { m.Invoke(c, null); }
+            if (m != null) Invoke(c, m, null);
+        }
+
+        /// <summary>An exception in a script is logged and the frame goes on, as in Unity.</summary>
+        internal static void Invoke(Component c, MethodInfo m, object[] args)
+        {
+            try { m.Invoke(c, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
