@@ -115,8 +115,10 @@ public static class Player
 
     public static void MainScene()
     {
-        New("SDKManager", null, typeof(SDKManager), typeof(AdsManager), typeof(SDKArgsEventHandle), typeof(AppsFlyerManager), typeof(ShareManager)).tag = "SDKManager";
-        New("WebManager", null, typeof(WebManager));
+        // Kept across loads by DontDestroyOnLoad: a reload finds them there.
+        if (GameObject.Find("SDKManager") == null)
+            New("SDKManager", null, typeof(SDKManager), typeof(AdsManager), typeof(SDKArgsEventHandle), typeof(AppsFlyerManager), typeof(ShareManager)).tag = "SDKManager";
+        if (GameObject.Find("WebManager") == null) New("WebManager", null, typeof(WebManager));
         Camera camera = Add<Camera>("BrushCamera", null, typeof(PhantaCamerRenderer));
         CardsController cards = Add<CardsController>("Cards", null, typeof(DrawMask));
         cards.burshCamera = camera;

@@ -10,6 +10,6 @@ dotnet build -nologo -v q example/Player.csproj > /dev/null
 dotnet build -nologo -v q stubs/GameServer/GameServer.csproj > /dev/null
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$port" "$server_data" &
 server=$!
-trap 'kill $server 2> /dev/null' EXIT
+trap 'kill $server 2> /dev/null; wait $server 2> /dev/null || true' EXIT
 for _ in $(seq 100); do (echo > "/dev/tcp/127.0.0.1/$port") 2> /dev/null && break; sleep 0.1; done
 UNITY_SERVER="http://127.0.0.1:$port" UNITY_DATA="$data" dotnet example/bin/Debug/net10.0/Player.dll

@@ -117,6 +117,7 @@ public class C_UnityWebRequest : MonoBehaviour
     IEnumerator _DownloadFile(string url, string downloadFilePathAndName, Action<UnityWebRequest> actionResult)
     {
         UnityWebRequest uwr = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET);
+        uwr.downloadHandler = new DownloadHandlerFile(downloadFilePathAndName);
         yield return uwr.Send();
         if (actionResult != null)
         {

@@ -41,8 +41,15 @@ public class DrawMask : MonoBehaviour
         Vector2 point = Input.mousePosition;
         if (areaOfMouseDraw == 0)
         {
-            //新卡片的第一笔：清空统计，禁用返回
+            //新卡片的第一笔：清空统计，上一张卡片的笔刷收回池中，禁用返回
             coveredCells.Clear();
+            brushesPool.Clear();
+            activeBrushes.Clear();
+            foreach (Transform brush in transform)
+            {
+                brush.gameObject.SetActive(false);
+                brushesPool.Add(brush.gameObject);
+            }
             GameController.instance.isOpenBack = false;
         }
         if (twoPoints)

@@ -405,7 +405,7 @@ public class SDKManager : BH.Core.Base.BaseView
             //打开三方交易所
             case "integral":
                 getToken = FightGameData.Instance.MToken.lastPass;
-                OpenWebByGet(string.Format("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, 1));
+                OpenWebByGet(string.Format("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, getToken));
                 break;
             //切换用户登陆
             case "switchUsers":

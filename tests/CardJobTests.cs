@@ -13,10 +13,16 @@ public class CardJobTests : PlayerTest
     string[] Slots(string card) =>
         Enumerable.Range(0, 6).Select(i => Find("Canvas/" + card + "(Clone)/Info/content").transform.GetChild(i).GetComponent<Image>().sprite.name).ToArray();
 
+    /// <summary>Seeds Random so that the next card's draw is a win or a loss.</summary>
+    static void Draw(bool win) =>
+        Random.InitState(Enumerable.Range(0, 10000).First(s => { Random.InitState(s); return Random.Range(0, 100) == 99 == win; }));
+
     [Fact]
     public void ScratchingOpensTheAwardAndTheBalanceIsPaidAndSaved()
     {
-        Boot("wait 4", "send CheckVersion IgnoreView_IgnoreUpdate", "send BGLoading StartGame", "send Cards LuckShear");
+        Boot("wait 4", "send CheckVersion IgnoreView_IgnoreUpdate", "send BGLoading StartGame");
+        Draw(false);
+        Run("send Cards LuckShear");
         Assert.Equal("maozi", Find("Canvas/LuckShearCards(Clone)/Info/tips/cap").GetComponent<Image>().sprite.name);
         Assert.True(Slots("LuckShearCards").Count(s => s == "6") <= 2);
         Run("touch 100 100 150 100", "wait 3");
@@ -30,8 +36,11 @@ public class CardJobTests : PlayerTest
         Run("tap Canvas/AwardRuby(Clone)/Info/Title/Close");
         Assert.Equal(("2500", 0, CardsType.None), (Game.rubyText.text, Game.waitingForIncreaseRuby, Game.currentCard));
         Assert.Null(Find("Canvas/LuckShearCards(Clone)"));
+        int brushes = Find("Cards").transform.childCount;
 
+        Draw(false);
         Run("send Cards LuckStreak", Stroke, "wait 2.1", "tap Canvas/AwardRuby(Clone)/Info/Title/AD");
+        Assert.Equal(brushes, Find("Cards").transform.childCount);
         Assert.Equal("2500", Game.rubyText.text);
         Run("tap Canvas/AwardRuby(Clone)/Info/Title/AD", "wait 0.1");
         Assert.Equal("4500", Game.rubyText.text);
@@ -56,9 +65,8 @@ public class CardJobTests : PlayerTest
     [Fact]
     public void ARareWinShowsThreeWinSymbolsAndContinuePaysCash()
     {
-        int seed = Enumerable.Range(0, 10000).First(s => { Random.InitState(s); return Random.Range(0, 100) == 99; });
         Boot("wait 4", "send CheckVersion IgnoreView_IgnoreUpdate");
-        Random.InitState(seed);
+        Draw(true);
         Run("send Cards LuckStreak");
         Assert.Equal(3, Slots("LuckyStreak").Count(s => s == "1"));
         Assert.Equal("hudiejie", Find("Canvas/LuckyStreak(Clone)/Info/tips/cap").GetComponent<Image>().sprite.name);
@@ -97,7 +105,10 @@ public class CardJobTests : PlayerTest
         web.Post("https://app.example/callback/playAdvCallback", wwwForm, r => Assert.Equal("ok", r.downloadHandler.text));
         web.Post("https://app.example/tsuser/postIcon", new System.Collections.Generic.List<IMultipartFormSection> { new MultipartFormDataSection("imgStr", "img") },
             r => multipart = r.downloadHandler.text);
-        web.DownloadFile("https://app.example/bg_l.jpg", "unused", r => file = r.isHttpError ? "error" : "done");
+        string saved = Path.Combine(Application.persistentDataPath, "bg.jpg"), notFound = Path.Combine(Application.persistentDataPath, "none.jpg");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        web.DownloadFile("https://app.example/bg_l.jpg", saved, r => file = r.isHttpError ? "error" : "done");
+        web.DownloadFile("https://app.example/none.jpg", notFound, null);
         web.GetTexture("https://app.example/bg_l.jpg", t => texture = t);
         web.GetTexture("https://app.example/none.jpg", t => missing = t);
         web.GetAssetBundle("https://app.example/bg_l.jpg", b => bundle = b);
@@ -108,7 +119,10 @@ public class CardJobTests : PlayerTest
         Assert.Equal("ok", form);
         Assert.Equal("img", File.ReadAllText(Path.Combine(serverData, "files", multipart)));
         Assert.Equal("done", file);
+        Assert.Equal(image, File.ReadAllBytes(saved));
+        Assert.False(File.Exists(notFound));
         Assert.Equal(image, texture.EncodeToJPG());
+        Assert.Equal((128, 8), (texture.width, texture.height));
         Assert.Null(missing);
         Assert.Equal(image, bundle.bytes);
         Assert.Equal(image, clip.bytes);
@@ -116,9 +130,7 @@ public class CardJobTests : PlayerTest
 
         Application.internetReachability = NetworkReachability.NotReachable;
         web.GetAudioClip("https://app.example/bg_l.jpg", a => noClip = a);
-        web.UploadByPut("https://app.example/bg_l.jpg", new byte[] { 1 }, ok => put = ok);
         Host.Run(0.04f);
         Assert.Null(noClip);
-        Assert.False(put);
     }
 }

@@ -17,6 +17,7 @@ public abstract class EngineTest : IDisposable
         Device.folder = null;
         Device.packages = "";
         Host.Reset();
+        FightGameData.Instance.mGameData = new GameInitD.GameInitData();
         Console.SetOut(log);
     }
 

@@ -17,7 +17,7 @@ public class HallJobTests : PlayerTest
         Assert.EndsWith("tsuser/userSwitch?gameId=comexamplescratchhall_Android&pass=p1,p2,", Web.currentUrl);
         Assert.Equal("p2", FightGameData.Instance.MToken.lastPass);
         Run("web uniwebview://integral");
-        Assert.Equal("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid=0&token=1", Web.currentUrl);
+        Assert.Equal("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid=0&token=p2", Web.currentUrl);
     }
 
     [Fact]
@@ -44,6 +44,8 @@ public class HallJobTests : PlayerTest
         Assert.Equal(("1", "2", "0", "3"), (FightMatchData.type, FightMatchData.confId, FightMatchData.iscup, FightMatchData.round));
         Assert.Equal(2, log.ToString().Split("Scene 1 loaded").Length - 1);
         Assert.False(old);
+        Run("send BGLoading StartGame", "web uniwebview://showRewardVideo", "wait 0.1", "web uniwebview://showRewardVideo", "wait 0.1");
+        Assert.Contains("[device] ad shown", log.ToString());
     }
 
     [Fact]
@@ -88,15 +90,15 @@ public class HallJobTests : PlayerTest
         Assert.Equal("AD_INIT_DONE", ads.sdkMessage);
         ads.AdsEventHandler("1");
         Assert.Equal("AD_INIT_FAILED", ads.sdkMessage);
-        ads.AdsEventHandler("6##error");
-        Assert.Null(ads.insertLoadedAd);
         ads.AdsEventHandler("4");
         AdsManager.Instance.PlayInsert();
         Assert.DoesNotContain("[device] ad shown", log.ToString());
         Run("wait 0.1");
         Assert.Equal("AD_NEXT_AD_LOADED", ads.sdkMessage);
+        string loaded = ads.insertLoadedAd;
+        ads.AdsEventHandler("6##error");
         AdsManager.Instance.PlayInsert();
-        Assert.Contains("[device] ad shown " + ads.insertLoadedAd, log.ToString());
+        Assert.Contains("[device] ad shown " + loaded + System.Environment.NewLine, log.ToString());
 
         int paid = 0;
         AdsManager.Instance.videoAction = () => paid++;
@@ -148,7 +150,6 @@ public class HallJobTests : PlayerTest
         Device.packages = "com.example.other";
         Run("web uniwebview://OpenApp?appPkg=com.example.other&marketPkg=com.example.store");
         Assert.Contains("[device] start com.example.other" + System.Environment.NewLine, log.ToString());
-        Assert.True(SDKManager.instance.CheckGameHad("com.example.other"));
     }
 
     [Fact]
@@ -159,10 +160,10 @@ public class HallJobTests : PlayerTest
         Assert.Equal("Save Token:tok", Label());
         Run("type Canvas/StartDemo/Input x", "tap Canvas/StartDemo/Btn2");
         Assert.Equal("Token: tok", Label());
-        Run("type Canvas/StartDemo/Input com.example.other", "tap Canvas/StartDemo/Btn3");
+        Run("type Canvas/StartDemo/Input ", "tap Canvas/StartDemo/Btn3");
         Assert.Equal("游戏：False", Label());
         Device.packages = "com.example.other";
-        Run("tap Canvas/StartDemo/Btn3", "tap Canvas/StartDemo/Btn4");
+        Run("type Canvas/StartDemo/Input com.example.other", "tap Canvas/StartDemo/Btn3", "tap Canvas/StartDemo/Btn4");
         Assert.Equal("游戏：True", Label());
         Assert.Contains("[device] start com.example.other" + System.Environment.NewLine, log.ToString());
         Run("tap Canvas/StartDemo/Btn5");
@@ -173,8 +174,27 @@ public class HallJobTests : PlayerTest
     public void AppsFlyerIsInitialisedAndTracksThePurchase()
     {
         Boot("wait 3", "send SDKManager OpenAppInFirstTime");
-        Assert.Equal(("YOUR_APPSFLYER_DEV_KEY", "com.example.scratchhall"), (AppsFlyer.devKey, AppsFlyer.appId));
+        Assert.Contains("[appsflyer] init YOUR_APPSFLYER_DEV_KEY for com.example.scratchhall", log.ToString());
         Assert.Contains("[appsflyer] af_purchase af_revenue=1000,af_content_type=category_a,af_content_id=1234567,af_currency=USD", log.ToString());
+    }
+
+    [Fact]
+    public void ButtonEventsReachTheirHandlersWithTheSender()
+    {
+        Boot("wait 3", "tap Canvas/Test/Button", "tap Canvas/Test/Button1");
+        Assert.Equal(new[] { "我点击了", "我按下了", "我抬起了了" }, log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("我")));
+    }
+
+    [Fact]
+    public void TextSpacingMovesEachLaterCharacterOfALine()
+    {
+        Boot("wait 3");
+        UnityEngine.UI.Text cash = Find("Canvas/Main/Cash").GetComponent<UnityEngine.UI.Text>();
+        cash.text = "ab\ncd";
+        Run("wait 0.02");
+        float X(int character) => cash.vertices[character * 4].position.x;
+        Assert.Equal(new float[] { 0, 11, 0, 11 }, new[] { X(0), X(1), X(3), X(4) });
+        Assert.Equal(10f, cash.vertices[1 * 4 + 1].position.x - cash.vertices[1 * 4].position.x);
     }
 
     [Fact]

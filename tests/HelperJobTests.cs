@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using com.adjust.sdk;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class HelperJobTests : EngineTest
@@ -41,18 +40,6 @@ public class HelperJobTests : EngineTest
         Host.Tap(ui.GetChild(0).gameObject);
         Host.Run(0.1f);
         Assert.Equal(0, ui.childCount);
-    }
-
-    [Fact]
-    public void TextSpacingMovesEachLaterCharacterOfALine()
-    {
-        Text text = Add<Text>("Label");
-        text.gameObject.AddComponent<TextSpacing>()._textSpacing = 5;
-        text.text = "ab\ncd";
-        Host.Run(0.02f);
-        float X(int character) => text.vertices[character * 4].position.x;
-        Assert.Equal(new float[] { 0, 15, 0, 15 }, new[] { X(0), X(1), X(3), X(4) });
-        Assert.Equal(20f, text.vertices[1 * 4 + 1].position.x - text.vertices[1 * 4].position.x + 10);
     }
 
     [Fact]
@@ -126,9 +113,10 @@ public class HelperJobTests : EngineTest
     [Fact]
     public void PhotoHelpersDecodeBase64AndFitTheCut()
     {
-        byte[] image = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "bgl.jpg"));
-        Assert.Equal(image, PhotoManager.Instance.SavePhoto(Convert.ToBase64String(image)).EncodeToJPG());
-        Assert.Equal(image, PhotoManager.Instance.SaveMiniPhoto(Convert.ToBase64String(image)).EncodeToJPG());
+        byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 7, 0, 0, 0, 5, 8, 2, 0, 0, 0 };
+        Texture2D photo = PhotoManager.Instance.SavePhoto(Convert.ToBase64String(png));
+        Assert.Equal(png, photo.EncodeToJPG());
+        Assert.Equal((7, 5), (photo.width, photo.height));
 
         int h = 0, w = 0;
         PhotoManager.GetCutSize(400, 600, 800, 1200, ref h, ref w);
@@ -137,24 +125,6 @@ public class HelperJobTests : EngineTest
         Assert.Equal((100, 150), (h, w));
         PhotoManager.GetCutSize(400, 600, 200, 300, ref h, ref w);
         Assert.Equal((200, 300), (h, w));
-    }
-
-    [Fact]
-    public void ButtonEventsReachTheirHandlersWithTheSender()
-    {
-        GameObject button = null, button1 = null;
-        Host.Build(() =>
-        {
-            button = new GameObject("Button");
-            button1 = new GameObject("Button1");
-            Test test = Add<Test>("Test");
-            test.button = button;
-            test.button1 = button1;
-        });
-        Host.Tap(button);
-        Assert.Equal("我点击了", log.ToString().Trim());
-        Host.Tap(button1);
-        Assert.Equal(new[] { "我点击了", "我按下了", "我抬起了了" }, log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()));
     }
 
     [Fact]

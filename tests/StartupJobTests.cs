@@ -86,7 +86,9 @@ public class StartupJobTests : PlayerTest
         Assert.Contains("第二次进入游戏", log.ToString());
         Assert.Equal(bundled, File.ReadAllBytes(cached));
 
-        Run(Ignore, "send BGLoading StartGame", "web uniwebview://switchUsers", "tap Canvas/FakeView/FakeMid");
+        Run(Ignore, "tap Canvas/FakeView/FakeMid");
+        Assert.DoesNotContain("[webview] load", log.ToString());
+        Run("send BGLoading StartGame", "web uniwebview://switchUsers", "tap Canvas/FakeView/FakeMid");
         Assert.Contains("tsuser/userSwitch", WebManager.instance._webView.currentUrl);
         Assert.Equal(2, log.ToString().Split("[webview] load https://lucky.solnoria.com/tsuser/userSwitch").Length - 1);
         WebManager.instance.HideWebView();

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static string gallery = Environment.GetEnvironmentVariable("UNITY_DEVICE_GALLERY");
 
         internal static string Folder => folder ?? Path.Combine(Application.persistentDataPath, "device");
-        internal static bool Installed(string pkg) => packages.Split(',').Select(p => p.Trim()).Contains(pkg);
+        internal static bool Installed(string pkg) => packages.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Contains(pkg);
         internal static void Print(string what) => Console.Out.WriteLine("[device] " + what);
     }
 }
@@ -126,12 +126,13 @@ namespace com.personal.norvatro.open_webview
 
 namespace com.unity.photo.spider
 {
-    /// <summary>The photo picker: sends the gallery image, base64, to object.method.</summary>
+    /// <summary>The photo picker: sends the gallery image, base64, to object.method; no image is a cancelled pick.</summary>
     public class SDKManager
     {
         public void SettingAvaterFormMobile(object activity, string objectName, string method)
         {
             string image = Device.gallery ?? Path.Combine(Application.streamingAssetsPath, "bgl.jpg");
+            if (!File.Exists(image)) { Device.Print("photo pick cancelled"); return; }
             Device.Print("photo picked " + image);
             UnityPlayer.UnitySendMessage(objectName, method, Convert.ToBase64String(File.ReadAllBytes(image)));
         }

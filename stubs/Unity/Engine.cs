@@ -20,8 +20,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o is null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
@@ -169,10 +167,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
         internal void RunAwake()
         {
@@ -199,7 +194,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform p) => parent = p;
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -252,8 +246,6 @@ namespace UnityEngine
             if (!co.done) Host.coroutines.Add(co);
             return co;
         }
-
-        public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
     }
 
     public class YieldInstruction { }
@@ -463,9 +455,10 @@ namespace UnityEngine
 
         internal static void Post(string obj, string method, string arg) => messages.Add((frameCount, obj, method, arg));
 
-        /// <summary>A finger tap: pointer down, up and click to the object's components.</summary>
+        /// <summary>A finger tap: pointer down, up and click to the object's components, if it is active.</summary>
         public static void Tap(GameObject go)
         {
+            if (!go.activeInHierarchy) return;
             var data = new EventSystems.PointerEventData();
             foreach (var h in go.GetComponents<EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
             foreach (var h in go.GetComponents<EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);

@@ -1,7 +1,7 @@
 // Stand-in for Unity's web transport (UnityWebRequest and its handlers, WWW, WWWForm) over
-// HttpClient. UNITY_SERVER (e.g. http://127.0.0.1:5080) replaces scheme, host and port of every
-// http(s) address; while internetReachability is NotReachable every http(s) request fails as a
-// network error; file:// addresses and plain paths read local files.
+// HttpClient. UNITY_SERVER (by default http://127.0.0.1:5080, the game server stand-in) replaces
+// scheme, host and port of every http(s) address; while internetReachability is NotReachable
+// every http(s) request fails as a network error; file:// addresses and plain paths read local files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +45,13 @@ namespace UnityEngine.Networking
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
+
+    /// <summary>Writes a successful answer's body to its path.</summary>
+    public class DownloadHandlerFile : DownloadHandler
+    {
+        internal readonly string path;
+        public DownloadHandlerFile(string path) { this.path = path; }
+    }
 
     public class DownloadHandlerTexture : DownloadHandler
     {
@@ -92,7 +99,6 @@ namespace UnityEngine.Networking
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
@@ -100,7 +106,6 @@ namespace UnityEngine.Networking
         internal HttpContent content;
         Task<Reply> task;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
         public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -139,17 +144,15 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { request = this };
         }
 
-        public UnityWebRequestAsyncOperation SendWebRequest() => Send();
-
         internal bool Poll()
         {
             if (isDone || task == null || !task.IsCompleted) return isDone;
             Reply r = task.Result;
-            responseCode = r.code;
             error = r.error;
             isNetworkError = r.networkError;
             isHttpError = !r.networkError && r.code >= 400;
-            if (downloadHandler != null) downloadHandler.bytes = r.data;
+            if (downloadHandler is DownloadHandlerFile file) { if (r.error == null) File.WriteAllBytes(file.path, r.data); }
+            else if (downloadHandler != null) downloadHandler.bytes = r.data;
             return isDone = true;
         }
 
@@ -177,11 +180,8 @@ namespace UnityEngine.Networking
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                     return Task.FromResult(new Reply { networkError = true, error = "Cannot resolve destination host" });
                 string server = Environment.GetEnvironmentVariable("UNITY_SERVER");
-                if (!string.IsNullOrEmpty(server))
-                {
-                    var s = new Uri(server);
-                    url = new UriBuilder(new Uri(url)) { Scheme = s.Scheme, Host = s.Host, Port = s.Port }.Uri.AbsoluteUri;
-                }
+                var s = new Uri(string.IsNullOrEmpty(server) ? "http://127.0.0.1:5080" : server);
+                url = new UriBuilder(new Uri(url)) { Scheme = s.Scheme, Host = s.Host, Port = s.Port }.Uri.AbsoluteUri;
                 return Http(method, url, body);
             }
             string path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
@@ -218,7 +218,6 @@ namespace UnityEngine
         readonly List<(string name, byte[] data, string file, string mime)> fields = new List<(string, byte[], string, string)>();
 
         public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = "file.dat", string mimeType = "application/octet-stream") =>
             fields.Add((fieldName, contents, fileName, mimeType));

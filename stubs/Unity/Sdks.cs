@@ -8,12 +8,10 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-    public static string devKey { get; private set; }
     public static string appId { get; private set; }
-    public static bool isDebug { get; private set; }
 
-    public static void setAppsFlyerKey(string key) => devKey = key;
-    public static void setIsDebug(bool debug) => isDebug = debug;
+    public static void setAppsFlyerKey(string key) { }
+    public static void setIsDebug(bool debug) { }
     public static void setAppID(string id) => appId = id;
     public static void init(string key) => Debug.Log("[appsflyer] init " + key + " for " + appId);
 

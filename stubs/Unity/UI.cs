@@ -23,7 +23,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 }
@@ -67,8 +66,6 @@ namespace UnityEngine.UI
 
         public List<UIVertex> vertices { get { Rebuild(); return _vertices; } }
 
-        public void SetVerticesDirty() => dirty = true;
-
         public void Rebuild()
         {
             if (!dirty) return;
@@ -92,10 +89,7 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
+    public class Selectable : UIBehaviour { }
 
     /// <summary>A click invokes onClick, unless the Button is disabled.</summary>
     public class Button : Selectable, IPointerClickHandler
@@ -105,14 +99,11 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (enabled && interactable && gameObject.activeInHierarchy) onClick.Invoke();
+            if (enabled && gameObject.activeInHierarchy) onClick.Invoke();
         }
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn { get; set; }
-    }
+    public class Toggle : Selectable { }
 
     public class InputField : Selectable
     {
