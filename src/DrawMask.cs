@@ -43,8 +43,6 @@ public class DrawMask : MonoBehaviour
         {
             //新卡片的第一笔：清空统计，上一张卡片的笔刷收回池中，禁用返回
             coveredCells.Clear();
-            brushesPool.Clear();
-            activeBrushes.Clear();
             foreach (Transform brush in transform)
             {
                 brush.gameObject.SetActive(false);

@@ -49,7 +49,7 @@ public static class GameServer
             body = ms.ToArray();
         }
         Console.WriteLine("[server] " + request.HttpMethod + " " + request.Url.PathAndQuery);
-        string files = Path.Combine(data, "files");
+        string files = Path.Combine(data, "files"), file = Path.Combine(files, Path.GetFileName(path));
         if (path.EndsWith("/tsuser/getGameInitData"))
             Send(context, 200, File.ReadAllBytes(Path.Combine(data, "initdata.json")));
         else if (request.HttpMethod == "POST" && (path.EndsWith("/callback/advCallback") || path.EndsWith("/callback/playAdvCallback")))
@@ -66,8 +66,8 @@ public static class GameServer
             Console.WriteLine("[server] stored " + image.Length + " bytes as " + name);
             Send(context, 200, Encoding.UTF8.GetBytes(name));
         }
-        else if (request.HttpMethod == "GET" && File.Exists(Path.Combine(files, Path.GetFileName(path))))
-            Send(context, 200, File.ReadAllBytes(Path.Combine(files, Path.GetFileName(path))));
+        else if (request.HttpMethod == "GET" && File.Exists(file))
+            Send(context, 200, File.ReadAllBytes(file));
         else
             Send(context, 404, Encoding.UTF8.GetBytes("not found"));
     }

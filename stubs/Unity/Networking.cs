@@ -42,6 +42,7 @@ namespace UnityEngine.Networking
         internal byte[] bytes;
         public byte[] data => bytes;
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
+        internal virtual void Receive(Reply r) => bytes = r.data;
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
@@ -49,8 +50,9 @@ namespace UnityEngine.Networking
     /// <summary>Writes a successful answer's body to its path.</summary>
     public class DownloadHandlerFile : DownloadHandler
     {
-        internal readonly string path;
+        readonly string path;
         public DownloadHandlerFile(string path) { this.path = path; }
+        internal override void Receive(Reply r) { if (r.error == null) File.WriteAllBytes(path, r.data); }
     }
 
     public class DownloadHandlerTexture : DownloadHandler
@@ -151,8 +153,7 @@ namespace UnityEngine.Networking
             error = r.error;
             isNetworkError = r.networkError;
             isHttpError = !r.networkError && r.code >= 400;
-            if (downloadHandler is DownloadHandlerFile file) { if (r.error == null) File.WriteAllBytes(file.path, r.data); }
-            else if (downloadHandler != null) downloadHandler.bytes = r.data;
+            downloadHandler?.Receive(r);
             return isDone = true;
         }
 

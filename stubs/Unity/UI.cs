@@ -91,7 +91,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour { }
 
-    /// <summary>A click invokes onClick, unless the Button is disabled.</summary>
+    /// <summary>A click (Host.Tap reaches active objects only) invokes onClick, unless the Button is disabled.</summary>
     public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
@@ -99,7 +99,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (enabled && gameObject.activeInHierarchy) onClick.Invoke();
+            if (enabled) onClick.Invoke();
         }
     }
 
