@@ -168,7 +168,7 @@ public class C_UnityWebRequest : MonoBehaviour
     IEnumerator _GetAssetBundle(string url, Action<AssetBundle> actionResult)
     {
         UnityWebRequest www = new UnityWebRequest(url);
-        DownloadHandlerAssetBundle handler = new DownloadHandlerAssetBundle(www.url, uint.MaxValue);
+        DownloadHandlerAssetBundle handler = new DownloadHandlerAssetBundle(www.url, 0);
         www.downloadHandler = handler;
         yield return www.Send();
 

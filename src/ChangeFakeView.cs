@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using System.IO;
+using System.Linq;
 using UnityEngine.UI;
 
 /// <summary>
@@ -96,9 +97,10 @@ public class ChangeFakeView : MonoBehaviour
             using (WWW update = new WWW(downTextureFromOfficialServer))
             {   
                 yield return update;
-                if (update.isDone)
+                // A failed download leaves the shown image and the cached file as they are.
+                if (update.isDone && string.IsNullOrEmpty(update.error))
                 {
-                    if (update.texture != load.texture)
+                    if (!update.bytes.SequenceEqual(load.bytes))
                     {
                         Debug.Log("服务器图片与本地图片不同，更换图片");
                         byte[] bytes = update.texture.EncodeToJPG();
@@ -131,9 +133,10 @@ public class ChangeFakeView : MonoBehaviour
             using (WWW update = new WWW(downTextureFromOfficialServer))
             {
                 yield return update;
-                if (update.isDone)
+                // A failed download leaves the shown image and the cached file as they are.
+                if (update.isDone && string.IsNullOrEmpty(update.error))
                 {
-                    if (update.texture != load.texture)
+                    if (!update.bytes.SequenceEqual(load.bytes))
                     {
                         Debug.Log("服务器图片与本地图片不同，更换图片");
                         byte[] bytes =update.texture.EncodeToJPG();

@@ -44,6 +44,7 @@ public class CheckVersion : MonoBehaviour {
 		Debug.Log ("初始化json：" + str);
 		if (string.IsNullOrEmpty (str)) {
 			Debug.LogError ("初始化参数为空");
+			IgnoreView_IgnoreUpdate ();
 			return;
 		}
 
@@ -56,10 +57,11 @@ public class CheckVersion : MonoBehaviour {
 
 		}
 	
-		// If parsing threw above, version keeps its earlier value, so this check is what stops the
-		// flow.
-		if (string.IsNullOrEmpty(version.version)  || string.IsNullOrEmpty(version.updateUrl) ) {
+		// If parsing threw above, version keeps its earlier value; without a version (an empty
+		// reserve2 gives none) the check ends and the player goes into the game.
+		if (version == null || string.IsNullOrEmpty(version.version)  || string.IsNullOrEmpty(version.updateUrl) ) {
 			Debug.LogError (GetType () + "  version or updateUrl为空 请检查!");
+			IgnoreView_IgnoreUpdate ();
 			return;
 		}
 		_Version = version.version;
@@ -75,9 +77,8 @@ public class CheckVersion : MonoBehaviour {
 		}
 		Debug.Log ("接收到的版本数据:" + _Version + " " + _ForceUpdate + "  " + _UpdateGameLink);
 
-		// Versions are compared as single floats, so "1.10" reads as 1.1 and counts as older than
-		// "1.9".
-		if (Convert.ToSingle (Application.version) < Convert.ToSingle (_Version)) {
+		// Versions are compared part by part, so "1.10" is newer than "1.9".
+		if (ToVersion (Application.version) < ToVersion (_Version)) {
 			// Only 1 forces the update; any other value offers an optional one.
 			if (_ForceUpdate == 1) {
 				Debug.Log ("强制更新");
@@ -98,6 +99,11 @@ public class CheckVersion : MonoBehaviour {
 			IgnoreView_IgnoreUpdate ();
 		}
 
+	}
+
+	// System.Version needs two parts at least: "2" reads as "2.0".
+	static System.Version ToVersion (string text) {
+		return System.Version.Parse (text.Contains (".") ? text : text + ".0");
 	}
 
 	/// <summary>

@@ -168,9 +168,9 @@ public class EncryptModel
     //获得加密后的int
     public int GetEncryptInt(int originalInt)
     {
+        sum = originalInt;
         if (encryptEvents != null)
         {
-            sum = originalInt;
             encryptEvents();
         }
         return sum;
@@ -178,9 +178,9 @@ public class EncryptModel
 
     public int GetDecryptInt(int inputInt)
     {
+        sum = inputInt;
         if (decryptEvents != null)
         {
-            sum = inputInt;
             decryptEvents();
         }
         return sum;

@@ -290,10 +290,12 @@ public class SDKManager : BH.Core.Base.BaseView
                     return;
                 }
                 
-                Debug.Log("message.args:"+message.args["service"]);
+                string service;
+                message.args.TryGetValue("service", out service);
+                Debug.Log("message.args:"+service);
                 
                 //如果接口字段中没有传参数service为空字段
-                if (message.args["service"]==null||string.IsNullOrEmpty(message.args["service"])) 
+                if (string.IsNullOrEmpty(service))
                 {
                     Debug.Log("参数 service 为空");
                     isPopUPWindows = true;
@@ -405,7 +407,7 @@ public class SDKManager : BH.Core.Base.BaseView
             //打开三方交易所
             case "integral":
                 getToken = FightGameData.Instance.MToken.lastPass;
-                OpenWebByGet(string.Format("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, getToken));
+                OpenWebByGet(string.Format("https://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, getToken));
                 break;
             //切换用户登陆
             case "switchUsers":

@@ -10,13 +10,13 @@ public class UniWebMsgPath
     /// <summary>
     /// 直接进入游戏
     /// </summary>
-    public static string CS_Play = "close";
+    public static string CS_Play = "play";
     /// <summary>
     /// 提交花钱记录
     /// </summary>
-    public static string CS_Submit = "close";
+    public static string CS_Submit = "submit";
     /// <summary>
     /// 点击获取凭证
     /// </summary>
-    public static string CS_GetLastPass = "close";
+    public static string CS_GetLastPass = "getlastPass";
 }

@@ -17,7 +17,7 @@ public class HallJobTests : PlayerTest
         Assert.EndsWith("tsuser/userSwitch?gameId=comexamplescratchhall_Android&pass=p1,p2,", Web.currentUrl);
         Assert.Equal("p2", FightGameData.Instance.MToken.lastPass);
         Run("web uniwebview://integral");
-        Assert.Equal("http://exchange.integral.ink/Exchange/ec/extoken.shtml?cid=0&token=p2", Web.currentUrl);
+        Assert.Equal("https://exchange.integral.ink/Exchange/ec/extoken.shtml?cid=0&token=p2", Web.currentUrl);
     }
 
     [Fact]
@@ -73,6 +73,9 @@ public class HallJobTests : PlayerTest
         Assert.Contains("balance_open();", log.ToString());
         Run("web uniwebview://showRewardVideoWithoutCards?service=game.example/g2&idex=6");
         Assert.Equal("game.example/g2", Web.currentUrl);
+        Run("wait 0.1", "web uniwebview://showRewardVideoWithoutCards?idex=7", "wait 0.1");
+        Assert.Contains("adsShadeShow(7);", log.ToString());
+        Assert.Equal(2, log.ToString().Split("balance_open();").Length - 1);
 
         Run("wait 0.1", "web uniwebview://Signingadvertising", "wait 0.1");
         Assert.False(SDKManager.instance.isSignAds);

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using GameInitD;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,6 +70,25 @@ public class StartupJobTests : PlayerTest
         Boot("net none", "wait 4");
         Assert.Null(GameObject.Find("CheckVersion"));
         Assert.Equal(1, Time.timeScale);
+
+        SetVersion("1.10", 0);
+        Application.version = "1.9";
+        Boot("wait 4");
+        Application.version = "1.0";
+        Assert.True(Find("Canvas/CheckVersion/IgnoreView").activeSelf);
+
+        // A failed request or init data without a version lets the player in, as offline.
+        string server = Environment.GetEnvironmentVariable("UNITY_SERVER");
+        Environment.SetEnvironmentVariable("UNITY_SERVER", "http://127.0.0.1:1");
+        Boot("wait 4");
+        Environment.SetEnvironmentVariable("UNITY_SERVER", server);
+        Assert.Null(GameObject.Find("CheckVersion"));
+        Assert.Equal(1, Time.timeScale);
+        string init = Path.Combine(serverData, "initdata.json");
+        File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "\"reserve2\": \".*\",", "\"reserve2\": \"\","));
+        Boot("wait 4");
+        Assert.Null(GameObject.Find("CheckVersion"));
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -85,6 +106,15 @@ public class StartupJobTests : PlayerTest
         Boot("wait 4");
         Assert.Contains("第二次进入游戏", log.ToString());
         Assert.Equal(bundled, File.ReadAllBytes(cached));
+        File.Delete(Path.Combine(serverData, "files", "bg_l.jpg"));
+        Boot("wait 4");
+        Assert.Equal(bundled, File.ReadAllBytes(cached));
+        Assert.Equal(bundled, Find("Canvas/FakeView").GetComponent<Image>().sprite.texture.EncodeToJPG());
+        string data = Application.persistentDataPath;
+        Application.persistentDataPath = Path.Combine(data, "first");
+        Boot("wait 4");
+        Application.persistentDataPath = data;
+        Assert.Equal(bundled, File.ReadAllBytes(Path.Combine(data, "first", "FakeViewPictures", "bgl.jpg")));
 
         Run(Ignore, "tap Canvas/FakeView/FakeMid");
         Assert.DoesNotContain("[webview] load", log.ToString());
