@@ -50,9 +50,9 @@ public class AdsManager : MonoBehaviour
 
     private void InitAdSDK()
     {
-        DateTime want_time = System.DateTime.Now.ToLocalTime();//获取当前本地日期时间
+        DateTime nowTime = System.DateTime.Now.ToLocalTime();//获取当前本地日期时间
 
-        Debug.Log("游戏开始时间：" + want_time.ToString("yyy-MM-dd HH:mm:ss"));
+        Debug.Log("游戏开始时间：" + nowTime.ToString("yyy-MM-dd HH:mm:ss"));
         Debug.Log("init");
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");

@@ -241,12 +241,12 @@ public class CardsController : MonoBehaviour
     /// </summary>
     int[] RandomArray(int[] array)
     {
-        int[] newArrary = new int[array.Length];
+        int[] newArray = new int[array.Length];
         int length = array.Length; //记录原数组长度
         for (int i = 0; i < array.Length; i++)
         {
             int index = UnityEngine.Random.Range(0, length);//产生0到length-1的随机数
-            newArrary[i] = array[index]; //把指定随机范围的数组元素放到新数组开始处
+            newArray[i] = array[index]; //把指定随机范围的数组元素放到新数组开始处
             for (int j = index; j < array.Length - 1; j++) //从该位置开始以后的元素一次覆盖前一个元素的值，把该元素的值移到数组最后面了相应的length也就应该减一，这样就缩小了下一次产生随机数的范围
             {
                 array[j] = array[j + 1];
@@ -255,9 +255,9 @@ public class CardsController : MonoBehaviour
         }
         for (int i = 0; i < array.Length; i++)
         {
-            Debug.Log("newArrary:"+newArrary[i]);
+            Debug.Log("newArray:"+newArray[i]);
         }
-        return newArrary;
+        return newArray;
     }
     public void ContinueGame()
     {

@@ -12,6 +12,6 @@ public  class NetworkPath
     public const string PostIcon = webServerUrl + "tsuser/postIcon";         //图片上传的地址 (https)
     public const string AdReward = webServerUrl + "callback/advCallback";         //广告回调地址
     public const string PlayAdvCallBack = webServerUrl + "callback/playAdvCallback";         //广告回调地址  (第三方的广告回调)
-    public const string Intergral =  "https://points-exchange.example/Exchange/ec/extoken.shtml?cid={0}&token={1}";  //交换游戏点数的 网页
+    public const string Integral =  "https://points-exchange.example/Exchange/ec/extoken.shtml?cid={0}&token={1}";  //交换游戏点数的 网页
     public const string LocalError = webServerUrl + "single/gobackGame";
 }

@@ -40,18 +40,18 @@ public class PhotoManager  {
     public Texture2D SavePhoto(string base64)
     {
         byte[] bt64 = System.Convert.FromBase64String(base64);
-        Texture2D texture = BttetoPicByByte(bt64);
+        Texture2D texture = BytesToPic(bt64);
         return texture;
     }
     //设置小头像
     public Texture2D SaveMiniPhoto(string base64)
     {
         byte[] bt64 = System.Convert.FromBase64String(base64);
-        Texture2D texture = BttetoPicByByte(bt64);
+        Texture2D texture = BytesToPic(bt64);
 
         return texture;
     }
-    private Texture2D BttetoPic(string base64)
+    private Texture2D Base64ToPic(string base64)
     {
         Texture2D texture2D = new Texture2D(600,400);
         byte[] bitdata = System.Convert.FromBase64String(base64);
@@ -59,7 +59,7 @@ public class PhotoManager  {
         return texture2D;
     }
     //从字节数组转换为Texture2D
-    public Texture2D BttetoPicByByte(byte[] bytes)
+    public Texture2D BytesToPic(byte[] bytes)
     {
         Texture2D texture2D = new Texture2D(600, 400);
         texture2D.LoadImage(bytes);
@@ -72,18 +72,18 @@ public class PhotoManager  {
         int targetW = targetWidth;
         int curW = curWidth;
         int curH = curHeight;
-        float mRadio = 1;
+        float ratio = 1;
         if (curW > targetW)
         {
-            mRadio = (float)targetW / (float)curW;
+            ratio = (float)targetW / (float)curW;
         }
 
-        newHeight = (int)(curH * mRadio);
+        newHeight = (int)(curH * ratio);
         if (newHeight > targetH)
         {
-            mRadio = (float)targetH / (float)curH;
+            ratio = (float)targetH / (float)curH;
         }
-        newHeight = (int)(curH * mRadio);
-        newWidth = (int)(curW * mRadio);
+        newHeight = (int)(curH * ratio);
+        newWidth = (int)(curW * ratio);
     }
  }

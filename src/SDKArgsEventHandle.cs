@@ -7,7 +7,7 @@ public class SDKArgsEventHandle : MonoBehaviour {
     public static SDKArgsEventHandle Instance;
     public string sdkMessage = string.Empty;
 
-    private int tempEventStr = 0;
+    private int eventCode = 0;
 
     public bool doNotCLOSED = false;
 
@@ -35,8 +35,8 @@ public class SDKArgsEventHandle : MonoBehaviour {
             string[] strArr = Regex.Split(eventStr, "##");
             Debug.Log("str[0]:" + strArr[0]);
             Debug.Log("str[1]:" + strArr[1]);
-            tempEventStr = int.Parse(strArr[0]);
-            if (tempEventStr == 6)
+            eventCode = int.Parse(strArr[0]);
+            if (eventCode == 6)
             {
                 if ("error".Equals(strArr[1]))
                 {
@@ -65,9 +65,9 @@ public class SDKArgsEventHandle : MonoBehaviour {
         }
         else
         {
-            tempEventStr = int.Parse(eventStr);
+            eventCode = int.Parse(eventStr);
         }
-        switch (tempEventStr)
+        switch (eventCode)
         {
             case 0:
                 sdkMessage = "AD_INIT_DONE";
@@ -82,7 +82,7 @@ public class SDKArgsEventHandle : MonoBehaviour {
                 sdkMessage = "AD_FINISHED";
                 Debug.Log ("AD_FINISHED");
                 if (!NetWorkManager.Instance.IsCanConnect()) {
-                    SDKManager.instance.OpenWebByGet (WebManager.instance.GetLoaclUrl (), true);
+                    SDKManager.instance.OpenWebByGet (WebManager.instance.GetLocalUrl (), true);
                     SDKManager.instance.isPlayingAds = false;
                 } else {
                     AdsManager.Instance.LoadNextAd(1);
@@ -103,7 +103,7 @@ public class SDKArgsEventHandle : MonoBehaviour {
                 sdkMessage = "AD_CLOSED";
                 Debug.Log ("AD_CLOSED");
                 if (!NetWorkManager.Instance.IsCanConnect ()) {
-                    SDKManager.instance.OpenWebByGet (WebManager.instance.GetLoaclUrl (), true);
+                    SDKManager.instance.OpenWebByGet (WebManager.instance.GetLocalUrl (), true);
                     SDKManager.instance.isPlayingAds = false;
                     doNotCLOSED = false;
                 } else {

@@ -216,7 +216,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
                     //加载本地地址
-                    instance.OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    instance.OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                 }
                 Debug.LogError("checkNetwork 检测网络");
                 break;
@@ -228,7 +228,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 }
                 else
                 {
-                    OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                 }
                 
                 break;
@@ -237,7 +237,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 //检查网络是否连接 if为真
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
-                    OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                     return;
                 }
                 if (isSignAds)
@@ -253,7 +253,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 //检查网络是否连接 if为假
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
-                    OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                     return;
                 }
                 //播放期间 设置状态 不能点击
@@ -280,7 +280,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 //检查网络是否连接 if为假
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
-                    OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                     return;
                 }
                 //播放期间 设置状态 不能点击
@@ -332,7 +332,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 //检查网络是否连接 if为假
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
-                    OpenWebByGet(WebManager.instance.GetLoaclUrl(),true);
+                    OpenWebByGet(WebManager.instance.GetLocalUrl(),true);
                     return;
                 }
                 //播放期间 设置状态 不能点击
@@ -380,9 +380,9 @@ public class SDKManager : BH.Core.Base.BaseView
                 break;
             //获取客户的凭证
             case "getlastPass":
-                string getToken = message.args["lastPass"];
+                string lastPass = message.args["lastPass"];
                 Debug.Log("LLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLL");
-                FightGameData.Instance.SetCookie(getToken);
+                FightGameData.Instance.SetCookie(lastPass);
                 break;
                 
             //开始对战
@@ -406,8 +406,7 @@ public class SDKManager : BH.Core.Base.BaseView
                 break;
             //打开三方交易所
             case "integral":
-                getToken = FightGameData.Instance.MToken.lastPass;
-                OpenWebByGet(string.Format("https://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, getToken));
+                OpenWebByGet(string.Format("https://exchange.integral.ink/Exchange/ec/extoken.shtml?cid={0}&token={1}", 0, FightGameData.Instance.MToken.lastPass));
                 break;
             //切换用户登陆
             case "switchUsers":

@@ -15,7 +15,7 @@ public class UILoader : MonoBehaviour
     {
         if (uiloader == null)
             uiloader = new GameObject("uiloader", new System.Type[] { typeof(UILoader) }).GetComponent<UILoader>();
-        uiloader.StartCoroutine(uiloader.AsycLoadUI(type, onLoad));
+        uiloader.StartCoroutine(uiloader.AsyncLoadUI(type, onLoad));
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public class UILoader : MonoBehaviour
     /// <param name="type"></param>
     /// <param name="onLoad">回调</param>
     /// <returns></returns>
-    IEnumerator AsycLoadUI(System.Type type, System.Action<GameObject> onLoad)
+    IEnumerator AsyncLoadUI(System.Type type, System.Action<GameObject> onLoad)
     {
         ResourceRequest request = Resources.LoadAsync<GameObject>(uiPath + type.Name);
         while (!request.isDone)

@@ -62,7 +62,7 @@ public class WebManager : MonoBehaviour {
 		}
 	}
 
-	public string GetLoaclUrl(){
+	public string GetLocalUrl(){
 		string filePath = "UniWebViewDemo/LoseAndError/nointer.html";
 
 		return UniWebViewHelper.streamingAssetURLForPath(filePath);
@@ -77,7 +77,7 @@ public class WebManager : MonoBehaviour {
         if (!NetWorkManager.Instance.IsCanConnect(null)&&!loadingurl.Contains("nointer"))
         {
 			Debug.LogError("进入本地错误页面");
-			string filePath = GetLoaclUrl();
+			string filePath = GetLocalUrl();
 
             SDKManager.instance.OpenWebByGet(filePath, true);
         }
@@ -91,7 +91,7 @@ public class WebManager : MonoBehaviour {
             Debug.LogError("网络连接状态：" + errorMessage);
 
 
-			string filePath = GetLoaclUrl();
+			string filePath = GetLocalUrl();
 
             SDKManager.instance.OpenWebByGet(filePath, true);
         }

@@ -11,6 +11,6 @@ public class WebUrl  {
     public const string UpImage = "http://staging.example/user/changeIcon?imgStr={0}";         //图片上传的地址
     public const string PostIcon = "http://staging.example/user/postIcon";         //图片上传的地址
     public const string AdReward = "http://staging.example/callback/advCallback";         //广告回调地址
-    public const string Intergral =  "https://points-exchange.example/Exchange/ec/extoken.shtml?cid={0}&token={1}";  //交换游戏点数的 网页
+    public const string Integral =  "https://points-exchange.example/Exchange/ec/extoken.shtml?cid={0}&token={1}";  //交换游戏点数的 网页
     public const string LocalError = "http://staging.example/single/gobackGame";
 }

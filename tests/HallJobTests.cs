@@ -30,7 +30,7 @@ public class HallJobTests : PlayerTest
         Run("web uniwebview://gobackGame");
         Assert.EndsWith("/single/gobackGame", Web.currentUrl);
         Run("net none", "web uniwebview://gobackGame");
-        Assert.Equal(WebManager.instance.GetLoaclUrl(), Web.currentUrl);
+        Assert.Equal(WebManager.instance.GetLocalUrl(), Web.currentUrl);
         Run("net wifi", "send BGLoading StartGame", "net none", "web uniwebview://checkNetwork");
         Assert.EndsWith("nointer.html", Web.currentUrl);
 
