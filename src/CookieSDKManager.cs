@@ -48,14 +48,10 @@ public class CookieSDKManager
 
     public string GetToken()
     {
-        string _token = string.Empty;
-
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject _mycookie = new AndroidJavaObject("com.android.unitysdk.cookie.MyCookie");
-        _token = _mycookie.Call<string>("GetCookie", currentActivity);
-
-        return _token;
+        return _mycookie.Call<string>("GetCookie", currentActivity);
     }
 
     public bool IsHasGame(string packageName)
@@ -66,8 +62,7 @@ public class CookieSDKManager
         AndroidJavaObject _mycookie = new AndroidJavaObject("com.android.unitysdk.cookie.MyCookie");
         // isAvilible and startActivityForPackage are static on the Java side, so CallStatic is
         // used. The new MyCookie object only serves to reach them.
-        bool flag = _mycookie.CallStatic<bool>("isAvilible", currentActivity, packageName);
-        return flag;
+        return _mycookie.CallStatic<bool>("isAvilible", currentActivity, packageName);
 
     }
 

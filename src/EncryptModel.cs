@@ -35,8 +35,6 @@ public class EncryptModel
         RSACryptoServiceProvider provider = new RSACryptoServiceProvider();
         provider.FromXmlString(FightGameData.Instance.mGameData.pubKey);
 
-        string encryptStr = null;
-        byte[] bt;
         byte[] bt1 = System.Text.Encoding.UTF8.GetBytes(sourceStr);
         int inputLen = bt1.Length;
         int offSet = 0,i = 0;
@@ -59,10 +57,8 @@ public class EncryptModel
             i++;
             offSet = i * MAX_ENCRYPT_BLOCK;
         }
-        bt = outputStream.ToArray();
-        encryptStr = Convert.ToBase64String(bt);
-        string encryptStrNew = WWW.EscapeURL(encryptStr, Encoding.UTF8);
-        return encryptStrNew;
+        string encryptStr = Convert.ToBase64String(outputStream.ToArray());
+        return WWW.EscapeURL(encryptStr, Encoding.UTF8);
     }
 
     //加密
@@ -82,9 +78,9 @@ public class EncryptModel
             }
             byte b = (byte)(buf[k] ^ password[i]);
             int vb = password[i] % 8;
-            byte b11 = (byte)((int)(b) >> (vb));
+            byte b11 = (byte)(b >> vb);
 
-            byte b22 = (byte)((int)b << 8 - (vb));
+            byte b22 = (byte)(b << 8 - vb);
             buf[k] = (byte)(b11 | b22);
             ++i;
         }
@@ -109,9 +105,9 @@ public class EncryptModel
 
             int vb = password[i] % 8;
 
-            byte b2 = (byte)((int)buf[k] << (vb));
+            byte b2 = (byte)(buf[k] << vb);
 
-            byte b3 = (byte)((int)buf[k] >> 8 - (vb));
+            byte b3 = (byte)(buf[k] >> 8 - vb);
 
             byte cc = (byte)(b2 | b3);
 

@@ -40,9 +40,7 @@ public class FightGameData
         }
 
         m_Token.passList.Add(lastPass);
-        string json = null;
-        json = JsonUtility.ToJson(m_Token);
-        CookieSDKManager.Instance.SetToken(json);
+        CookieSDKManager.Instance.SetToken(JsonUtility.ToJson(m_Token));
     }
 
     /// <summary>
@@ -86,8 +84,7 @@ public class FightGameData
         get
         {
             string packageName = Application.identifier.Replace(".", string.Empty);
-            string _gameId = packageName + "_Android";
-            return _gameId;
+            return packageName + "_Android";
         }
     }
 }

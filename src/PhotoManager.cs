@@ -21,7 +21,7 @@ public class PhotoManager  {
         m_PhotoManagerObj = new AndroidJavaObject("com.unity.photo.spider.SDKManager");
     }
     private AndroidJavaObject unityActivity;
-    private object m_PhotoManagerObj;
+    private AndroidJavaObject m_PhotoManagerObj;
     [DllImport("__Internal")]
     private static extern void SettingAvaterFormiOS(string strObjectName, string strFuncName, string strFileName);
     public void SettingAvaterFormMobile(string strObjectName, string strFuncName, string strFileName)
@@ -35,21 +35,18 @@ public class PhotoManager  {
         if (m_PhotoManagerObj == null)
             return;
 
-        (m_PhotoManagerObj as AndroidJavaObject).Call("SettingAvaterFormMobile", unityActivity, strObjectName, "SavePhoto");
+        m_PhotoManagerObj.Call("SettingAvaterFormMobile", unityActivity, strObjectName, "SavePhoto");
     }
     public Texture2D SavePhoto(string base64)
     {
         byte[] bt64 = System.Convert.FromBase64String(base64);
-        Texture2D texture = BytesToPic(bt64);
-        return texture;
+        return BytesToPic(bt64);
     }
     //设置小头像
     public Texture2D SaveMiniPhoto(string base64)
     {
         byte[] bt64 = System.Convert.FromBase64String(base64);
-        Texture2D texture = BytesToPic(bt64);
-
-        return texture;
+        return BytesToPic(bt64);
     }
     private Texture2D Base64ToPic(string base64)
     {
@@ -68,22 +65,18 @@ public class PhotoManager  {
 
     public static void GetCutSize(int targetHeight, int targetWidth, int curHeight, int curWidth, ref int newHeight, ref int newWidth)
     {
-        int targetH = targetHeight;
-        int targetW = targetWidth;
-        int curW = curWidth;
-        int curH = curHeight;
         float ratio = 1;
-        if (curW > targetW)
+        if (curWidth > targetWidth)
         {
-            ratio = (float)targetW / (float)curW;
+            ratio = (float)targetWidth / curWidth;
         }
 
-        newHeight = (int)(curH * ratio);
-        if (newHeight > targetH)
+        newHeight = (int)(curHeight * ratio);
+        if (newHeight > targetHeight)
         {
-            ratio = (float)targetH / (float)curH;
+            ratio = (float)targetHeight / curHeight;
         }
-        newHeight = (int)(curH * ratio);
-        newWidth = (int)(curW * ratio);
+        newHeight = (int)(curHeight * ratio);
+        newWidth = (int)(curWidth * ratio);
     }
  }

@@ -537,7 +537,6 @@ public class SDKManager : BH.Core.Base.BaseView
     private System.Collections.IEnumerator LoadTexture(string name)
     {
     string path = "file://" + Application.persistentDataPath + "/" + name;
-        Texture2D texture = null;
         using (WWW www = new WWW(path))
         {
             yield return www;
