@@ -8,7 +8,7 @@ using com.adjust.sdk;
 using UnityEngine;
 using Xunit;
 
-public class HelperJobTests : EngineTest
+public class HelperTests : EngineTest
 {
     [Fact]
     public void QueuedViewsOpenReplaceAndCloseOnRetryOnlyWhileOnline()

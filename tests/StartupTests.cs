@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class StartupJobTests : PlayerTest
+public class StartupTests : PlayerTest
 {
     const string Ignore = "send CheckVersion IgnoreView_IgnoreUpdate";
 

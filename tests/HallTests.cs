@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class HallJobTests : PlayerTest
+public class HallTests : PlayerTest
 {
     UniWebView Web => WebManager.instance._webView;
 

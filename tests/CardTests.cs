@@ -5,7 +5,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
-public class CardJobTests : PlayerTest
+public class CardTests : PlayerTest
 {
     const string Stroke = "touch 100 100 700 100 700 300 100 300 100 500 700 500";
     GameController Game => GameController.instance;
