@@ -15,11 +15,11 @@ public class UI_Loading : MonoBehaviour
     private AsyncOperation async;
     private int progress = 0;
     public Text label;
-    private int startInt;
+    private int shownPercent;
 
     private void Start()
     {
-        startInt = 0;
+        shownPercent = 0;
         StartCoroutine(loadScene());
     }
 
@@ -33,10 +33,10 @@ public class UI_Loading : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (startInt < 100)
+        if (shownPercent < 100)
         {
-            startInt += 1;
-            label.text = "Loading："+startInt+"%";
+            shownPercent += 1;
+            label.text = "Loading："+shownPercent+"%";
         }
         else
         {
